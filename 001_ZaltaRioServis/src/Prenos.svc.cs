@@ -8,8 +8,6 @@ using System.ServiceModel.Web;
 using System.Web;
 using ZaltaRio.Prenos.Data;
 using System.Runtime.Serialization;
-using ZaltaRio.Prenos.Data.DataClases;
-using ZaltaRio.Prenos.Data.Komplet;
 using ZaltaRio.Servis.Properties;
 using ZaltaRio.Servis.Dto;
 

@@ -1212,6 +1212,32 @@ namespace ZaltaRio.Servis
         }
 
         /// <summary>
+        /// Returns the price of one article on one price list, a null or non-positive price as 0,
+        /// or null when the list has no such article.
+        /// </summary>
+        internal CenovnikPrenos VidiCenu(CenovnikPrenos cenovnik)
+        {
+            try
+            {
+                using (var ent = new Kasa2011Entities())
+                {
+                    return ent.Cenovnik.Where(a => a.CenovnikId == cenovnik.CenovnikId && a.Sifra == cenovnik.Sifra)
+                        .Select(a => new CenovnikPrenos
+                        {
+                            Sifra = a.Sifra,
+                            Cena = a.Cena != null && a.Cena > 0 ? (decimal)a.Cena : 0,
+                            CenovnikId = a.CenovnikId,
+                        }).FirstOrDefault();
+                }
+            }
+            catch (Exception e)
+            {
+                _greska = e;
+                return null;
+            }
+        }
+
+        /// <summary>
         /// Writes one PrenosLog row in its own context. When upisSadrzaja is false the compressed
         /// content is left out. Errors only set Greska, so logging never fails the caller.
         /// </summary>

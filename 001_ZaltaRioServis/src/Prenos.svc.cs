@@ -407,7 +407,16 @@ namespace ZaltaRio.Servis
 
         public CenovnikPrenos VidiCenu(CenovnikPrenos cenovnik)
         {
-            return null;
+            Dokumenti dok = new Dokumenti();
+
+            var cena = dok.VidiCenu(cenovnik);
+            if (dok.Greska != null)
+            {
+                OnPoruka("Greška: " + Helper.GetError(dok.Greska));
+                Kesiranje.LogujGresku(Helper.GetError(dok.Greska));
+            }
+
+            return cena;
         }
 
 

@@ -152,6 +152,15 @@ namespace ZaltaRio.Tests
         }
 
         [Fact]
+        public void VidiCenu_returns_the_price_of_one_article_on_a_list()
+        {
+            Artikli();
+            CenovnikPrenos Cena(int sifra) => _host.Prenos.VidiCenu(new CenovnikPrenos { CenovnikId = "MP", Sifra = sifra });
+            Assert.Equal((10m, 30m), (Cena(1).Cena, Cena(3).Cena));
+            Assert.Null(Cena(2));
+        }
+
+        [Fact]
         public void An_unknown_Sadrzaj_sends_nothing_and_the_reply_is_logged_without_content()
         {
             _host.Clear("PrenosLog");

@@ -80,13 +80,12 @@ namespace ZaltaRio.Servis
                     di.Create(ds);
                 }
 
-                // One message log per day; the timestamp below uses the 12-hour hh format without
-                // AM/PM.
+                // One message log per day.
                 string filename = di.FullName + "\\" + String.Format("Log_{0:ddMMyyyy}.txt", System.DateTime.Today);
 
                 using (StreamWriter sw = new StreamWriter(filename, true))
                 {
-                    sw.Write(String.Format("[{0:dd.MM.yy hh:mm:ss}]", DateTime.Now) + "\t" + poruka + System.Environment.NewLine);
+                    sw.Write(String.Format("[{0:dd.MM.yy HH:mm:ss}]", DateTime.Now) + "\t" + poruka + System.Environment.NewLine);
                     sw.Flush();
                     sw.Close();
                 }

@@ -40,40 +40,26 @@ namespace C1.C1Zip
     }
 
     /// <summary>
-    /// Deflates what is written into the base stream. Flush leaves a complete zlib stream there:
-    /// everything written so far is compressed again from where the writer started.
+    /// Deflates what is written into the base stream. Flush pushes out what is compressed so far;
+    /// only Close ends the zlib stream, and it closes the base stream too.
     /// </summary>
     public class C1ZStreamWriter : Stream
     {
-        private readonly Stream _baseStream;
-        private readonly long _start;
-        private readonly MemoryStream _written = new MemoryStream();
+        private readonly DeflaterOutputStream _deflater;
 
         public C1ZStreamWriter(Stream baseStream)
         {
-            _baseStream = baseStream;
-            _start = baseStream.Position;
+            _deflater = new DeflaterOutputStream(baseStream);
         }
 
-        public override void Write(byte[] buffer, int offset, int count) => _written.Write(buffer, offset, count);
-
-        public override void Flush()
-        {
-            _baseStream.Position = _start;
-            _baseStream.SetLength(_start);
-            using (var deflater = new DeflaterOutputStream(_baseStream) { IsStreamOwner = false })
-            {
-                _written.WriteTo(deflater);
-                deflater.Finish();
-            }
-            _baseStream.Flush();
-        }
+        public override void Write(byte[] buffer, int offset, int count) => _deflater.Write(buffer, offset, count);
+        public override void Flush() => _deflater.Flush();
 
         public override bool CanRead => false;
         public override bool CanSeek => false;
         public override bool CanWrite => true;
-        public override long Length => _written.Length;
-        public override long Position { get => _written.Length; set => throw new NotSupportedException(); }
+        public override long Length => throw new NotSupportedException();
+        public override long Position { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
         public override int Read(byte[] buffer, int offset, int count) => throw new NotSupportedException();
         public override long Seek(long offset, SeekOrigin origin) => throw new NotSupportedException();
         public override void SetLength(long value) => throw new NotSupportedException();
@@ -81,7 +67,7 @@ namespace C1.C1Zip
         protected override void Dispose(bool disposing)
         {
             if (disposing)
-                Flush();
+                _deflater.Dispose();
             base.Dispose(disposing);
         }
     }

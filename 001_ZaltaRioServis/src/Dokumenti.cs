@@ -1172,9 +1172,7 @@ namespace ZaltaRio.Servis
                         // artikli iz log tabele u poslednjih 30 dana
                         var qSifre = ent.CenovnikLog.Where(kk1 => kk1.Datum >= dan).Select(kk1 => kk1.Sifra);
                         
-                        // This branch does not filter by CenovnikId and uses OR. It returns logged
-                        // codes plus every article stocked in the object, across all price lists.
-                        var lista = ent.Cenovnik.Where(a => qSifre.Contains(a.Sifra)|| qSifreSt.Contains(a.Sifra))
+                        var lista = ent.Cenovnik.Where(a => a.CenovnikId == transakcija.Dokument).Where(a => qSifre.Contains(a.Sifra) && qSifreSt.Contains(a.Sifra))
                             .Select(a => new CenovnikPrenos
                             {
                                 Sifra = a.Sifra,
@@ -1615,8 +1613,8 @@ namespace ZaltaRio.Servis
         }
 
         /// <summary>
-        /// Imports a count from a DTO. An existing document is matched by Dokument alone, without
-        /// Objekat. If it is already booked, the method returns false. Otherwise its lines are
+        /// Imports a count from a DTO. An existing document is matched by Dokument and Objekat. If
+        /// it is already booked, the method returns false. Otherwise its lines are
         /// replaced when Sadrzaj is "Popis0Novi" and appended when it is anything else.
         /// </summary>
         internal bool PosaljiPopis0(Transakcija transakcija, Dto.Popis0Dto popis0)
@@ -1627,10 +1625,9 @@ namespace ZaltaRio.Servis
             {
                 using (var ent = new Kasa2011Entities())
                 {
-                    var popisEntity = ent.Popis0.FirstOrDefault(x => x.Dokument == popis0.Dokument);
-                    // An existing count keeps its number. A new one gets max+1. Max on an empty
-                    // table throws, because Broj is an int, and the method returns false.
-                    int noviBroj = popisEntity?.Broj ?? ent.Popis0.Max(e => e.Broj) + 1;
+                    var popisEntity = ent.Popis0.FirstOrDefault(x => x.Dokument == popis0.Dokument && x.Objekat == popis0.Objekat);
+                    // An existing count keeps its number. A new one gets max+1, 1 on an empty table.
+                    int noviBroj = popisEntity?.Broj ?? (ent.Popis0.Max(e => (int?)e.Broj) ?? 0) + 1;
 
                     if (popisEntity != null)
                     {

@@ -72,11 +72,11 @@ namespace ZaltaRio.Servis
         {
             using (MemoryStream ms = new MemoryStream())
             {
-                // The writers are not disposed; Flush pushes the data through, and ToArray reads
-                // the buffer even if the stream were closed.
+                // Closing the writers finishes the zipped stream; ToArray still reads the buffer
+                // of the closed stream.
                 StreamWriter sw = new StreamWriter(new C1ZStreamWriter(ms));
                 sw.Write(str);
-                sw.Flush();
+                sw.Close();
                 return ms.ToArray();
             }
         }

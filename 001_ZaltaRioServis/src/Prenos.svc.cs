@@ -150,6 +150,7 @@ namespace ZaltaRio.Servis
             {
                 OnPoruka("Greška: " + Helper.GetError(dok.Greska));
                 Kesiranje.LogujGresku(Helper.GetError(dok.Greska));
+                return null;
             }
             else if (kalk != null)
             {
@@ -219,6 +220,7 @@ namespace ZaltaRio.Servis
             {
                 OnPoruka("Greška: " + Helper.GetError(dok.Greska));
                 Kesiranje.LogujGresku(Helper.GetError(dok.Greska));
+                return null;
             }
             else if (nivel != null)
             {
@@ -440,6 +442,8 @@ namespace ZaltaRio.Servis
         // šalje se popis u više delova
         public bool PosaljiPopis(Transakcija transakcija)
         {
+            if (!transakcija.SadrzajOk)
+                return false;
             Dokumenti dok = new Dokumenti();
             if(transakcija.SadrzajBinPaketSize > transakcija.SadrzajBin.Length)
             {

@@ -95,6 +95,28 @@ namespace ZaltaRio.Tests
         }
 
         [Fact]
+        public void PrimiNivelaciju1_and_PrimiPopis1_answer_null_when_the_data_layer_fails()
+        {
+            // Without their lines tables the queries fail inside Dokumenti.
+            void Preimenuj(string iz, string u)
+            {
+                using (var db = new Kasa2011Entities())
+                    foreach (var t in new[] { "NivelMP", "Popis" })
+                        db.Database.ExecuteSqlCommand($"ALTER TABLE {t}{iz} RENAME TO {t}{u}");
+            }
+            Preimenuj("", "_x");
+            try
+            {
+                Assert.Null(_host.Prenos.PrimiNivelaciju1(Zahtev(broj: 1)));
+                Assert.Null(_host.Prenos.PrimiPopis1(Zahtev(broj: 1)));
+            }
+            finally
+            {
+                Preimenuj("_x", "");
+            }
+        }
+
+        [Fact]
         public void PrimiPopis_returns_booked_counts_of_that_day_and_PrimiPopis1_any_count()
         {
             _host.Clear("Popis", "Popis0");
@@ -122,7 +144,8 @@ namespace ZaltaRio.Tests
                 new Cenovnik { CenovnikId = "MP", Sifra = 1, Cena = 10 }, new Cenovnik { CenovnikId = "MP", Sifra = 3, Cena = 30 },
                 new Cenovnik { CenovnikId = "MP", Sifra = 4, Cena = 40 }, new Cenovnik { CenovnikId = "MP", Sifra = 5, Cena = -2 },
                 new Cenovnik { CenovnikId = "VP", Sifra = 2, Cena = 8 }, new Cenovnik { CenovnikId = "VP", Sifra = 6, Cena = 6 },
-                new CenovnikLog { CenovnikId = "VP", Sifra = 2, Datum = D.AddDays(-20) });
+                new Cenovnik { CenovnikId = "VP", Sifra = 5, Cena = 5 },
+                new CenovnikLog { CenovnikId = "VP", Sifra = 2, Datum = D.AddDays(-20) }, new CenovnikLog { CenovnikId = "MP", Sifra = 5, Datum = D.AddDays(-20) });
         }
 
         [Theory]
@@ -142,7 +165,7 @@ namespace ZaltaRio.Tests
         [InlineData("KalkMP0Art", "MP1=10")]
         [InlineData("PopisArt", "MP3=30")]
         [InlineData("NivelMP0Art", "MP4=40")]
-        [InlineData("NoviArt", "MP5=0,VP2=8,VP6=6")]
+        [InlineData("NoviArt", "MP5=0")]
         [InlineData("Svi", "MP1=10,MP3=30,MP4=40,MP5=0")]
         public void PrimiCenovnik_picks_prices_by_Sadrzaj(string sadrzaj, string cene)
         {

@@ -123,10 +123,9 @@ namespace ZaltaRio.Tests
         }
 
         [Fact]
-        public void PosaljiPopis0_adds_a_count_then_replaces_or_appends_its_lines_and_refuses_a_booked_one()
+        public void PosaljiPopis0_adds_a_count_then_replaces_or_appends_its_lines_and_refuses_a_booked_one_of_its_object()
         {
             _host.Clear("Popis", "Popis0");
-            _host.Add(new Popis0 { Broj = 20, Dokument = "KNJIZEN", Objekat = "01", Knjizeno = true });
             PopisDto Line(int r) => new PopisDto { RedBroj = r, Sifra = r, Kolicina = 1 };
             var dto = new Popis0Dto { Dokument = "P0-1", Objekat = "01", Stavke = { Line(1), Line(2) } };
             Assert.True(_host.Prenos.PosaljiPopis0(new Transakcija { Centar = "01" }, dto));
@@ -134,12 +133,16 @@ namespace ZaltaRio.Tests
             Assert.True(_host.Prenos.PosaljiPopis0(new Transakcija { Centar = "01", Sadrzaj = "Popis0Novi" }, dto));
             dto.Stavke = new List<PopisDto> { Line(4) };
             Assert.True(_host.Prenos.PosaljiPopis0(new Transakcija { Centar = "01", Sadrzaj = "Popis0" }, dto));
+            _host.Add(new Popis0 { Broj = 20, Dokument = "KNJIZEN", Objekat = "01", Knjizeno = true });
+            Assert.False(_host.Prenos.PosaljiPopis0(new Transakcija { Centar = "01" }, new Popis0Dto { Dokument = "KNJIZEN", Objekat = "01", Stavke = { Line(1) } }));
+            Assert.True(_host.Prenos.PosaljiPopis0(new Transakcija { Centar = "02" }, new Popis0Dto { Dokument = "KNJIZEN", Objekat = "02", Stavke = { Line(1) } }));
             using (var db = new Kasa2011Entities())
             {
                 var stored = db.Popis0.Include("Popis1").Single(p => p.Dokument == "P0-1");
-                Assert.Equal((21, "3,4"), (stored.Broj, string.Join(",", stored.Popis1.Select(p => p.RedBroj).OrderBy(r => r))));
+                Assert.Equal((1, "3,4"), (stored.Broj, string.Join(",", stored.Popis1.Select(p => p.RedBroj).OrderBy(r => r))));
+                var drugi = db.Popis0.Include("Popis1").Single(p => p.Objekat == "02");
+                Assert.Equal((21, false, 1), (drugi.Broj, drugi.Knjizeno, drugi.Popis1.Count));
             }
-            Assert.False(_host.Prenos.PosaljiPopis0(new Transakcija { Centar = "01" }, new Popis0Dto { Dokument = "KNJIZEN", Stavke = { Line(1) } }));
         }
     }
 }

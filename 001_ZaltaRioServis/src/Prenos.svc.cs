@@ -144,7 +144,7 @@ namespace ZaltaRio.Servis
             OnPoruka(String.Format("Prijem Nivelacije za objekat: {0} broj: {1} ws: {2}",
                 transakcija.Centar, transakcija.Broj, transakcija.RadnaStanica));
 
-            var kalk = dok.PrimiNivelaciju1(transakcija);
+            var nivel = dok.PrimiNivelaciju1(transakcija);
 
             if (dok.Greska != null)
             {
@@ -152,22 +152,22 @@ namespace ZaltaRio.Servis
                 Kesiranje.LogujGresku(Helper.GetError(dok.Greska));
                 return null;
             }
-            else if (kalk != null)
+            else if (nivel != null)
             {
-                OnPoruka(String.Format("Nivelacija za: {0} Dokument: {1} za: {2} ", transakcija.Centar, kalk.Dokument, st.GetSekundi()));
+                OnPoruka(String.Format("Nivelacija za: {0} Dokument: {1} za: {2} ", transakcija.Centar, nivel.Dokument, st.GetSekundi()));
             }
             else
             {
                 return null;
             }
             List<Transakcija> list = new List<Transakcija>();
-            if (kalk.SadrzajBin != null && kalk.SadrzajBin.Length > Helper.OutBaferSize)
+            if (nivel.SadrzajBin != null && nivel.SadrzajBin.Length > Helper.OutBaferSize)
             {
-                list = Helper.PretvoriUListu(kalk);
+                list = Helper.PretvoriUListu(nivel);
             }
             else
             {
-                list.Add(kalk);
+                list.Add(nivel);
             }
 
             return list;
@@ -214,7 +214,7 @@ namespace ZaltaRio.Servis
             OnPoruka(String.Format("Prijem Popisa1 za objekat: {0} broj: {1} ws: {2}",
                 transakcija.Centar, transakcija.Broj, transakcija.RadnaStanica));
 
-            var nivel = dok.PrimiPopis1(transakcija);
+            var popis = dok.PrimiPopis1(transakcija);
 
             if (dok.Greska != null)
             {
@@ -222,9 +222,9 @@ namespace ZaltaRio.Servis
                 Kesiranje.LogujGresku(Helper.GetError(dok.Greska));
                 return null;
             }
-            else if (nivel != null)
+            else if (popis != null)
             {
-                OnPoruka(String.Format("Popis za: {0} Dokument: {1} za: {2} ", transakcija.Centar, nivel.Dokument, st.GetSekundi()));
+                OnPoruka(String.Format("Popis za: {0} Dokument: {1} za: {2} ", transakcija.Centar, popis.Dokument, st.GetSekundi()));
             }
             else
             {
@@ -232,13 +232,13 @@ namespace ZaltaRio.Servis
             }
 
             List<Transakcija> list = new List<Transakcija>();
-            if (nivel.SadrzajBin != null && nivel.SadrzajBin.Length > Helper.OutBaferSize)
+            if (popis.SadrzajBin != null && popis.SadrzajBin.Length > Helper.OutBaferSize)
             {
-                list = Helper.PretvoriUListu(nivel);
+                list = Helper.PretvoriUListu(popis);
             }
             else
             {
-                list.Add(nivel);
+                list.Add(popis);
             }
 
             return list;
@@ -349,7 +349,7 @@ namespace ZaltaRio.Servis
                 list.Add(tr1);
             }
 
-            return list; ;
+            return list;
 
         }
 

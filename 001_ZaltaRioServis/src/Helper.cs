@@ -27,10 +27,10 @@ namespace ZaltaRio.Servis
         {
             // Buffer is the zipped string
 
-            using (MemoryStream originalFileStream = new MemoryStream(buffer))
+            using (MemoryStream zipStream = new MemoryStream(buffer))
             {
                 //Use C1ZStreamReader
-                using (StreamReader sr = new StreamReader(new C1ZStreamReader(originalFileStream)))
+                using (StreamReader sr = new StreamReader(new C1ZStreamReader(zipStream)))
                 {
                     // The C1 zip reader inflates as it is read, so the whole buffer must be a
                     // complete zipped stream or this throws.
@@ -129,7 +129,7 @@ namespace ZaltaRio.Servis
         /// 8560. Empty content gives an empty list; any exception, such as null content, gives
         /// null.
         /// </summary>
-        public static List<Transakcija> PretvoriUListu(Transakcija lst)
+        public static List<Transakcija> PretvoriUListu(Transakcija transakcija)
         {
             try
             {
@@ -137,44 +137,44 @@ namespace ZaltaRio.Servis
                 List<Transakcija> sadrzaj = new List<Transakcija>();
 
                 //puni se lista slogovima za svaki bafer           
-                var ba = lst.SadrzajBin;
+                var ba = transakcija.SadrzajBin;
                 var size = ba.Length;
                 using (var stream = new MemoryStream(ba))
                 {
                     while (stream.Position < size)
                     {
                         i++;
-                        byte[] sl2 = new byte[BaferSize];
-                        var brojBajtova = stream.Read(sl2, 0, BaferSize);
+                        byte[] bafer = new byte[BaferSize];
+                        var brojBajtova = stream.Read(bafer, 0, BaferSize);
                         // Trim to the bytes actually read so the last packet holds no trailing
                         // zeros.
-                        byte[] sl3 = new byte[brojBajtova];
-                        Array.Copy(sl2, sl3, brojBajtova);
+                        byte[] deo = new byte[brojBajtova];
+                        Array.Copy(bafer, deo, brojBajtova);
 
-                        Transakcija pn = new Transakcija()
+                        Transakcija paket = new Transakcija()
                         {
                             Id = i,
-                            Sadrzaj = lst.Sadrzaj,
-                            Broj = lst.Broj,
-                            BrojOriginal = lst.BrojOriginal,
-                            Centar = lst.Centar,
-                            Datum = lst.Datum,
-                            DatumPrenosa = lst.DatumPrenosa,
-                            StatusD = lst.StatusD,
-                            RadnaStanica = lst.RadnaStanica,
-                            Promena = lst.Promena,
+                            Sadrzaj = transakcija.Sadrzaj,
+                            Broj = transakcija.Broj,
+                            BrojOriginal = transakcija.BrojOriginal,
+                            Centar = transakcija.Centar,
+                            Datum = transakcija.Datum,
+                            DatumPrenosa = transakcija.DatumPrenosa,
+                            StatusD = transakcija.StatusD,
+                            RadnaStanica = transakcija.RadnaStanica,
+                            Promena = transakcija.Promena,
                             SadrzajBinPaketSize = size,
-                            SadrzajBin = sl3,
+                            SadrzajBin = deo,
                             SadrzajBinPaketPoslat = false,
-                            Dokument = lst.Dokument
+                            Dokument = transakcija.Dokument
                         };
                         // Marks the final packet; every packet also carries the total size so the
                         // receiver can tell when it has all of it.
                         if (brojBajtova < BaferSize || stream.Position >= size)
                         {
-                            pn.SadrzajBinPaketPoslat = true;
+                            paket.SadrzajBinPaketPoslat = true;
                         }
-                        sadrzaj.Add(pn);
+                        sadrzaj.Add(paket);
                     }
                 }
 

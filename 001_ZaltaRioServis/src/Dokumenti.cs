@@ -45,8 +45,8 @@ namespace ZaltaRio.Servis
                 // COL_LENGTH returns the column width in bytes, so nvarchar(50) is 100 bytes and
                 // anything narrower triggers the widening. The count is over PrenosLog rows, so on
                 // an empty log table the column is never altered even when it is narrow.
-                var kk = conn.QueryFirstOrDefault<KalkMP0>("SELECT COUNT(*) AS Broj FROM dbo.PrenosLog where COL_LENGTH('PrenosLog','Dokument') < 100");
-                if (kk != null && kk.Broj > 0)
+                var provera = conn.QueryFirstOrDefault<KalkMP0>("SELECT COUNT(*) AS Broj FROM dbo.PrenosLog where COL_LENGTH('PrenosLog','Dokument') < 100");
+                if (provera != null && provera.Broj > 0)
                 {
                     // Runs once per Dokumenti instance because the constructor calls ProveriBazu.
                     // After the first widening the byte length is 100 and the condition no longer
@@ -72,16 +72,16 @@ namespace ZaltaRio.Servis
                 // fails to deserialize leaves a PrenosLog row. LogujPrenos swallows its own errors
                 // and never stops the import.
                 LogujPrenos(transakcija);
-                MemoryStream stream1 =
+                MemoryStream stream =
                     new MemoryStream(Encoding.UTF8.GetBytes(transakcija.GetSadrzajXml()));
                 XmlDictionaryReader reader =
-                    XmlDictionaryReader.CreateTextReader(stream1, new XmlDictionaryReaderQuotas());
+                    XmlDictionaryReader.CreateTextReader(stream, new XmlDictionaryReaderQuotas());
                 DataContractSerializer ser = new DataContractSerializer(typeof(Popis0));
                 // The DataContractSerializer root type must match what the terminal serialized; a
                 // mismatch throws and the method returns false.
                 Popis0 lokDok = (Popis0) ser.ReadObject(reader, true);
                 reader.Close();
-                stream1.Close();
+                stream.Close();
 
                 using (Kasa2011Entities ent = new Kasa2011Entities())
                 {
@@ -154,14 +154,14 @@ namespace ZaltaRio.Servis
             try
             {
                 LogujPrenos(transakcija);
-                MemoryStream stream1 =
+                MemoryStream stream =
                     new MemoryStream(Encoding.UTF8.GetBytes(transakcija.GetSadrzajXml()));
                 XmlDictionaryReader reader =
-                    XmlDictionaryReader.CreateTextReader(stream1, new XmlDictionaryReaderQuotas());
+                    XmlDictionaryReader.CreateTextReader(stream, new XmlDictionaryReaderQuotas());
                 DataContractSerializer ser = new DataContractSerializer(typeof(Izlaz0));
                 Izlaz0 lokDok = (Izlaz0) ser.ReadObject(reader, true);
                 reader.Close();
-                stream1.Close();
+                stream.Close();
                 
                 using (Kasa2011Entities ent = new Kasa2011Entities())
                 {
@@ -229,26 +229,24 @@ namespace ZaltaRio.Servis
                                  .Where(k => transakcija.StatusD == 0 ? (k.StatusD == 0 || k.StatusD == 7) : k.StatusD >= 0)
                                  .ToList())
                     {
+                        var trans = new Transakcija
                         {
-                            var trans = new Transakcija
-                            {
-                                Broj = kalk0.Broj,
-                                BrojOriginal = kalk0.Broj,
-                                Dokument = kalk0.Dokument,
-                                Datum = kalk0.Datum ?? DateTime.Today,
-                                Centar = kalk0.Objekat,
-                                DatumPrenosa = DateTime.Now,
-                                Promena = (short)(kalk0.Promena ?? 105),
-                                RadnaStanica = Environment.MachineName,
-                                Sadrzaj = "KalkMP0",
-                            };
-                            // Each document is serialized together with its KalkMp lines through
-                            // the Include, then compressed into SadrzajBin.
-                            var xml = Helper.ToXml(kalk0);
-                            trans.SadrzajBin = Helper.ZipString(xml);
-                            trans.Zavrseno = true;
-                            lista.Add(trans);
-                        }
+                            Broj = kalk0.Broj,
+                            BrojOriginal = kalk0.Broj,
+                            Dokument = kalk0.Dokument,
+                            Datum = kalk0.Datum ?? DateTime.Today,
+                            Centar = kalk0.Objekat,
+                            DatumPrenosa = DateTime.Now,
+                            Promena = (short)(kalk0.Promena ?? 105),
+                            RadnaStanica = Environment.MachineName,
+                            Sadrzaj = "KalkMP0",
+                        };
+                        // Each document is serialized together with its KalkMp lines through
+                        // the Include, then compressed into SadrzajBin.
+                        var xml = Helper.ToXml(kalk0);
+                        trans.SadrzajBin = Helper.ZipString(xml);
+                        trans.Zavrseno = true;
+                        lista.Add(trans);
                     }
                 }
 
@@ -322,24 +320,22 @@ namespace ZaltaRio.Servis
                         .Where(k => transakcija.StatusD == 0 ? (k.StatusD == 0 || k.StatusD == 7) : k.StatusD >= 0)
                         .ToList())
                     {
+                        var trans = new Transakcija
                         {
-                            var trans = new Transakcija
-                            {
-                                Broj = kalk0.Broj,
-                                BrojOriginal = kalk0.Broj,
-                                Dokument = kalk0.Dokument,
-                                Datum = kalk0.Datum ?? DateTime.Today,
-                                Centar = kalk0.Objekat,
-                                DatumPrenosa = DateTime.Now,
-                                Promena = (short)(kalk0.Promena ?? 105),
-                                RadnaStanica = Environment.MachineName,
-                                Sadrzaj = "KalkMP0Prenos",
-                            };
-                            var xml = Helper.ToXml(kalk0);
-                            trans.SadrzajBin = Helper.ZipString(xml);
-                            trans.Zavrseno = true;
-                            lista.Add(trans);
-                        }
+                            Broj = kalk0.Broj,
+                            BrojOriginal = kalk0.Broj,
+                            Dokument = kalk0.Dokument,
+                            Datum = kalk0.Datum ?? DateTime.Today,
+                            Centar = kalk0.Objekat,
+                            DatumPrenosa = DateTime.Now,
+                            Promena = (short)(kalk0.Promena ?? 105),
+                            RadnaStanica = Environment.MachineName,
+                            Sadrzaj = "KalkMP0Prenos",
+                        };
+                        var xml = Helper.ToXml(kalk0);
+                        trans.SadrzajBin = Helper.ZipString(xml);
+                        trans.Zavrseno = true;
+                        lista.Add(trans);
                     }
                 }
 
@@ -419,7 +415,7 @@ namespace ZaltaRio.Servis
                         // entries from the 5th on, including the time of day carried in Datum.
                         var dan = transakcija.Datum.AddDays(-15);
                         // novi artikli od datuma
-                        var qSifre = ent.Art3xLog.Where(kk1 => kk1.Datum >= dan).Select(kk1 => kk1.id);
+                        var qSifre = ent.Art3xLog.Where(artLog => artLog.Datum >= dan).Select(artLog => artLog.id);
                         
                         // Contains over the subquery is translated into a single SQL IN subquery,
                         // so the ID list is never loaded into memory.
@@ -430,7 +426,7 @@ namespace ZaltaRio.Servis
                     }
                     else if (transakcija.Sadrzaj.Equals("Svi"))
                     {
-                        var lista = ent.Art3x.Select(a => a).ToList();
+                        var lista = ent.Art3x.ToList();
                         trans.Broj = lista.Count;
                         trans.BrojOriginal = 0;
                         trans.SadrzajBin = Helper.ZipString(Helper.ToXml(lista));
@@ -467,7 +463,7 @@ namespace ZaltaRio.Servis
             {
                 using (var ent = new Kasa2011Entities())
                 {
-                    var lista = ent.Tarife.Select(a => a).ToList();
+                    var lista = ent.Tarife.ToList();
                     trans.Broj = lista.Count;
                     trans.BrojOriginal = 0;
                     trans.Centar = transakcija.Centar;
@@ -497,7 +493,7 @@ namespace ZaltaRio.Servis
             {
                 using (var ent = new Kasa2011Entities())
                 {
-                    var lista = ent.Kategorije.Select(a => a).ToList();
+                    var lista = ent.Kategorije.ToList();
                     trans.Broj = lista.Count;
                     trans.BrojOriginal = 0;
                     trans.SadrzajBin = Helper.ZipString(Helper.ToXml(lista));
@@ -726,13 +722,13 @@ namespace ZaltaRio.Servis
             try
             {
                 LogujPrenos(transakcija);
-                MemoryStream stream1 = new MemoryStream(Encoding.UTF8.GetBytes(transakcija.GetSadrzajXml()));
+                MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(transakcija.GetSadrzajXml()));
                 XmlDictionaryReader reader =
-                    XmlDictionaryReader.CreateTextReader(stream1, new XmlDictionaryReaderQuotas());
+                    XmlDictionaryReader.CreateTextReader(stream, new XmlDictionaryReaderQuotas());
                 DataContractSerializer ser = new DataContractSerializer(typeof(NivelMP0));
                 NivelMP0 lokDok = (NivelMP0) ser.ReadObject(reader, true);
                 reader.Close();
-                stream1.Close();
+                stream.Close();
                 
                 using (Kasa2011Entities ent = new Kasa2011Entities())
                 {
@@ -786,14 +782,14 @@ namespace ZaltaRio.Servis
             try
             {
                 LogujPrenos(transakcija);
-                MemoryStream stream1 =
+                MemoryStream stream =
                     new MemoryStream(Encoding.UTF8.GetBytes(transakcija.GetSadrzajXml()));
                 XmlDictionaryReader reader =
-                    XmlDictionaryReader.CreateTextReader(stream1, new XmlDictionaryReaderQuotas());
+                    XmlDictionaryReader.CreateTextReader(stream, new XmlDictionaryReaderQuotas());
                 DataContractSerializer ser = new DataContractSerializer(typeof(KasaFP));
                 KasaFP lokDok = (KasaFP) ser.ReadObject(reader, true);
                 reader.Close();
-                stream1.Close();
+                stream.Close();
                 
                 using (Kasa2011Entities ent = new Kasa2011Entities())
                 {
@@ -882,7 +878,7 @@ namespace ZaltaRio.Servis
                     if (transakcija.Sadrzaj.Equals("KalkMP0Art"))
                     {
                         var qBrojevi = ent.KalkMP0.Where(k => k.Datum >= transakcija.Datum && k.Objekat == transakcija.Centar).Select(k => k.Broj);
-                        var qSifre = ent.KalkMp.Where(kk1 => qBrojevi.Contains(kk1.Broj)).Select(kk1 => kk1.Sifra);
+                        var qSifre = ent.KalkMp.Where(stavka => qBrojevi.Contains(stavka.Broj)).Select(stavka => stavka.Sifra);
                         var lista = ent.Artikli.Where(a => qSifre.Contains(a.Sifra)).Select(a => new ArtikliPrenos
                         {
                             Sifra = a.Sifra,
@@ -924,7 +920,7 @@ namespace ZaltaRio.Servis
                         // Equality on Datum includes any time part, so a request carrying a time
                         // matches only documents stored with that exact timestamp.
                         var qBrojevi = ent.Popis0.Where(k => k.Datum == transakcija.Datum && k.Objekat == transakcija.Centar).Select(k => k.Broj);
-                        var qSifre = ent.Popis.Where(kk1 => qBrojevi.Contains(kk1.Broj)).Select(kk1 => kk1.Sifra);
+                        var qSifre = ent.Popis.Where(stavka => qBrojevi.Contains(stavka.Broj)).Select(stavka => stavka.Sifra);
                         var lista = ent.Artikli.Where(a => qSifre.Contains(a.Sifra)).Select(a => new ArtikliPrenos
                         {
                             Sifra = a.Sifra,
@@ -964,7 +960,7 @@ namespace ZaltaRio.Servis
                     else if (transakcija.Sadrzaj.Equals("NivelMP0Art"))
                     {
                         var qBrojevi = ent.NivelMP0.Where(k => k.Datum == transakcija.Datum && k.Objekat == transakcija.Centar).Select(k => k.Broj);
-                        var qSifre = ent.NivelMP.Where(kk1 => qBrojevi.Contains(kk1.Broj)).Select(kk1 => kk1.Sifra);
+                        var qSifre = ent.NivelMP.Where(stavka => qBrojevi.Contains(stavka.Broj)).Select(stavka => stavka.Sifra);
                         var lista = ent.Artikli.Where(a => qSifre.Contains(a.Sifra)).Select(a => new ArtikliPrenos
                         {
                             Sifra = a.Sifra,
@@ -1006,7 +1002,7 @@ namespace ZaltaRio.Servis
                         // novi + nivelacije od datuma
                         var dan = transakcija.Datum.AddDays(-15);
                         // artikli definisani
-                        var qSifreSt = ent.Stanje.Where(kk1 => kk1.Objekat == transakcija.Centar).Select(kk1 => kk1.Sifra);
+                        var qSifreSt = ent.Stanje.Where(stanje => stanje.Objekat == transakcija.Centar).Select(stanje => stanje.Sifra);
                         // artikli iz log tabele u poslednjih 15 dana
                         var qSifre = ent.ArtikliLog.Where(artLog => artLog.Datum >= dan).Where(artLog => qSifreSt.Contains(artLog.Sifra)).Select(artLog => artLog.Sifra);
                         
@@ -1048,7 +1044,7 @@ namespace ZaltaRio.Servis
                     }
                     else if (transakcija.Sadrzaj.Equals("Svi"))
                     {
-                        var qSifreSt = ent.Stanje.Where(kk1 => kk1.Objekat == transakcija.Centar).Select(kk1 => kk1.Sifra);
+                        var qSifreSt = ent.Stanje.Where(stanje => stanje.Objekat == transakcija.Centar).Select(stanje => stanje.Sifra);
                         var lista = ent.Artikli.Where(a => qSifreSt.Contains(a.Sifra))
                             .Where(a => a.Status != 0)
                             .Select(a => new ArtikliPrenos
@@ -1121,7 +1117,7 @@ namespace ZaltaRio.Servis
                     if (transakcija.Sadrzaj.Equals("KalkMP0Art"))
                     {
                         var qBrojevi = ent.KalkMP0.Where(k => k.Datum >= transakcija.Datum && k.Objekat == transakcija.Centar).Select(k => k.Broj);
-                        var qSifre = ent.KalkMp.Where(kk1 => qBrojevi.Contains(kk1.Broj)).Select(kk1 => kk1.Sifra);
+                        var qSifre = ent.KalkMp.Where(stavka => qBrojevi.Contains(stavka.Broj)).Select(stavka => stavka.Sifra);
                         var lista = ent.Cenovnik.Where(a => a.CenovnikId == transakcija.Dokument).Where(a => qSifre.Contains(a.Sifra))
                             .Select(a => new CenovnikPrenos
                             {
@@ -1136,7 +1132,7 @@ namespace ZaltaRio.Servis
                     else if (transakcija.Sadrzaj.Equals("PopisArt"))
                     {
                         var qBrojevi = ent.Popis0.Where(k => k.Datum == transakcija.Datum && k.Objekat == transakcija.Centar).Select(k => k.Broj);
-                        var qSifre = ent.Popis.Where(kk1 => qBrojevi.Contains(kk1.Broj)).Select(kk1 => kk1.Sifra);
+                        var qSifre = ent.Popis.Where(stavka => qBrojevi.Contains(stavka.Broj)).Select(stavka => stavka.Sifra);
                         var lista = ent.Cenovnik.Where(a => a.CenovnikId == transakcija.Dokument).Where(a => qSifre.Contains(a.Sifra))
                             .Select(a => new CenovnikPrenos
                             {
@@ -1151,7 +1147,7 @@ namespace ZaltaRio.Servis
                     else if (transakcija.Sadrzaj.Equals("NivelMP0Art"))
                     {
                         var qBrojevi = ent.NivelMP0.Where(k => k.Datum == transakcija.Datum && k.Objekat == transakcija.Centar).Select(k => k.Broj);
-                        var qSifre = ent.NivelMP.Where(kk1 => qBrojevi.Contains(kk1.Broj)).Select(kk1 => kk1.Sifra);
+                        var qSifre = ent.NivelMP.Where(stavka => qBrojevi.Contains(stavka.Broj)).Select(stavka => stavka.Sifra);
                         var lista = ent.Cenovnik.Where(a => a.CenovnikId == transakcija.Dokument).Where(a => qSifre.Contains(a.Sifra))
                             .Select(a => new CenovnikPrenos
                             {
@@ -1168,9 +1164,9 @@ namespace ZaltaRio.Servis
                         // novi + nivelacije od datuma
                         var dan = transakcija.Datum.AddDays(-30);
                         // artikli definisani
-                        var qSifreSt = ent.Stanje.Where(kk1 => kk1.Objekat == transakcija.Centar).Select(kk1 => kk1.Sifra);
+                        var qSifreSt = ent.Stanje.Where(stanje => stanje.Objekat == transakcija.Centar).Select(stanje => stanje.Sifra);
                         // artikli iz log tabele u poslednjih 30 dana
-                        var qSifre = ent.CenovnikLog.Where(kk1 => kk1.Datum >= dan).Select(kk1 => kk1.Sifra);
+                        var qSifre = ent.CenovnikLog.Where(cenLog => cenLog.Datum >= dan).Select(cenLog => cenLog.Sifra);
                         
                         var lista = ent.Cenovnik.Where(a => a.CenovnikId == transakcija.Dokument).Where(a => qSifre.Contains(a.Sifra) && qSifreSt.Contains(a.Sifra))
                             .Select(a => new CenovnikPrenos
@@ -1304,15 +1300,15 @@ namespace ZaltaRio.Servis
                     {
                         var xml = Helper.UnZipString(pl.SadrzajBin);
                         Console.WriteLine(xml);
-                        using (MemoryStream stream1 = new MemoryStream(Encoding.UTF8.GetBytes(xml)))
+                        using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(xml)))
                         using (XmlDictionaryReader reader =
-                               XmlDictionaryReader.CreateTextReader(stream1, new XmlDictionaryReaderQuotas()))
+                               XmlDictionaryReader.CreateTextReader(stream, new XmlDictionaryReaderQuotas()))
                         {
                             DataContractSerializer ser = new DataContractSerializer(typeof(KasaFP));
                             KasaFP kasaFp = (KasaFP)ser.ReadObject(reader, true);
                             lista.Add(kasaFp);
                             reader.Close();
-                            stream1.Close();
+                            stream.Close();
                         }
                     }
 
@@ -1442,13 +1438,13 @@ namespace ZaltaRio.Servis
             try
             {
                 LogujPrenos(transakcija);
-                MemoryStream stream1 = new MemoryStream(Encoding.UTF8.GetBytes(transakcija.GetSadrzajXml()));
+                MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(transakcija.GetSadrzajXml()));
                 XmlDictionaryReader reader =
-                    XmlDictionaryReader.CreateTextReader(stream1, new XmlDictionaryReaderQuotas());
+                    XmlDictionaryReader.CreateTextReader(stream, new XmlDictionaryReaderQuotas());
                 DataContractSerializer ser = new DataContractSerializer(typeof(List<Zakljucenja>));
                 List<Zakljucenja> lista = (List<Zakljucenja>) ser.ReadObject(reader, true);
                 reader.Close();
-                stream1.Close();
+                stream.Close();
                 
                 using (var ent = new Kasa2011Entities())
                 {
@@ -1566,13 +1562,13 @@ namespace ZaltaRio.Servis
             try
             {
                 LogujPrenos(transakcija);
-                MemoryStream stream1 = new MemoryStream(Encoding.UTF8.GetBytes(transakcija.GetSadrzajXml()));
+                MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(transakcija.GetSadrzajXml()));
                 XmlDictionaryReader reader =
-                    XmlDictionaryReader.CreateTextReader(stream1, new XmlDictionaryReaderQuotas());
+                    XmlDictionaryReader.CreateTextReader(stream, new XmlDictionaryReaderQuotas());
                 DataContractSerializer ser = new DataContractSerializer(typeof(KalkMP0));
                 KalkMP0 lokDok = (KalkMP0) ser.ReadObject(reader, true);
                 reader.Close();
-                stream1.Close();
+                stream.Close();
                 using (Kasa2011Entities ent = new Kasa2011Entities())
                 {
                     var maxBroj = ent.KalkMP0.OrderByDescending(p => p.Broj).Select(p => p.Broj).FirstOrDefault();
@@ -1681,46 +1677,44 @@ namespace ZaltaRio.Servis
                         Dokument = popis0.Dokument,
                         Objekat = popis0.Objekat,
                     };
+                    novPopis.Datum = popis0.Datum ?? DateTime.Today;
+                    novPopis.Iznos = popis0.Iznos ?? 0;
+                    novPopis.Knjizeno = false;
+                    novPopis.Protokol = 0;
+                    novPopis.Popis = popis0.Popis;
+                    novPopis.Promena = popis0.Promena ?? 0;
+                    novPopis.Operater = popis0.Operater ?? 0;
+                    // Status fields fall back to 4 and 0 when the DTO leaves them null,
+                    // matching the other imports' initial state.
+                    novPopis.Prenet = popis0.Prenet ?? 4;
+                    novPopis.StatusD = popis0.StatusD ?? 0;
+                    foreach (var p in popis0.Stavke)
                     {
-                        novPopis.Datum = popis0.Datum ?? DateTime.Today;
-                        novPopis.Iznos = popis0.Iznos ?? 0;
-                        novPopis.Knjizeno = false;
-                        novPopis.Protokol = 0;
-                        novPopis.Popis = popis0.Popis;
-                        novPopis.Promena = popis0.Promena ?? 0;
-                        novPopis.Operater = popis0.Operater ?? 0;
-                        // Status fields fall back to 4 and 0 when the DTO leaves them null,
-                        // matching the other imports' initial state.
-                        novPopis.Prenet = popis0.Prenet ?? 4;
-                        novPopis.StatusD = popis0.StatusD ?? 0;
-                        foreach (var p in popis0.Stavke)
+                        var stavka = new ZaltaRio.Prenos.Data.Popis
                         {
-                            var stavka = new ZaltaRio.Prenos.Data.Popis
-                            {
-                                Broj = noviBroj,
-                                RedBroj = p.RedBroj,
-                                Sifra = p.Sifra,
-                                Kolicina = p.Kolicina,
-                                Cena = p.Cena,
-                                Iznos = p.Iznos,
-                                Protokol = 0,
-                                Artikal = p.Artikal,
-                                Barkod = p.Barkod,
-                                Jm = p.Jm,
-                                KKolicina = p.KKolicina,
-                                KCena = p.KCena,
-                                kIznos = p.kIznos,
-                                Stopa = p.Stopa,
-                                Tarifa = p.Tarifa,
-                                Naziv = p.Naziv,
-                                IznosPoreza = p.IznosPoreza,
-                            };
-                            novPopis.Popis1.Add(stavka);
-                        }
-
-                        ent.Popis0.Add(novPopis);
-                        ent.SaveChanges();
+                            Broj = noviBroj,
+                            RedBroj = p.RedBroj,
+                            Sifra = p.Sifra,
+                            Kolicina = p.Kolicina,
+                            Cena = p.Cena,
+                            Iznos = p.Iznos,
+                            Protokol = 0,
+                            Artikal = p.Artikal,
+                            Barkod = p.Barkod,
+                            Jm = p.Jm,
+                            KKolicina = p.KKolicina,
+                            KCena = p.KCena,
+                            kIznos = p.kIznos,
+                            Stopa = p.Stopa,
+                            Tarifa = p.Tarifa,
+                            Naziv = p.Naziv,
+                            IznosPoreza = p.IznosPoreza,
+                        };
+                        novPopis.Popis1.Add(stavka);
                     }
+
+                    ent.Popis0.Add(novPopis);
+                    ent.SaveChanges();
                 }
 
                 return true;
